@@ -1,0 +1,38 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using UnityEngine;
+using GARTALIO.Contract;
+
+namespace GARTALIO.Impl.Mock
+{
+    /// <summary>
+    /// Writes events and page calls to the Unity log instead of sending them anywhere.
+    /// </summary>
+    public class GartaLioCoreApiMock : IXSSdkCoreApi
+    {
+        const string LogTag = "GartaLioCoreApiMock";
+
+
+        public void OnEvent(string eventId)
+        {
+            Debug.Log("===============\nGartaLioCoreApiMock.onEvent\neventId: " + eventId + "\n===============\n");
+        }
+
+        public void OnEvent(string eventId, Dictionary<string, string> eventData)
+        {
+            var eventDataJson = JsonConvert.SerializeObject(eventData);
+            Debug.Log("===============\nGartaLioCoreApiMock.onEvent\neventId: " + eventId + "\neventData: \n" + eventDataJson + "\n===============\n");
+        }
+
+        public void StartLocalPage(string pageName)
+        {
+            // The log text names OnGameLoadOver, not StartLocalPage.
+            Debug.Log("GartaLioCoreApiMock.OnGameLoadOver");
+        }
+
+        public void OnGameLoadOver()
+        {
+            Debug.Log("GartaLioCoreApiMock.OnGameLoadOver");
+        }
+    }
+}
