@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Entities;
+using Example;
+using GARTALIO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Jigsaw.Tests
+{
+    /// <summary>
+    /// Runs the game as the example joins it: a fresh scene, empty prefs and fresh singletons.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly Player Player = new Player();
+        protected readonly StringWriter Log = new StringWriter();
+        private readonly TextWriter _console = Console.Out;
+
+        protected GameTest()
+        {
+            Console.SetOut(Log);
+            PlayerPrefs.FilePath = null;
+            SetField(typeof(GameData), null, "_gameData", null);
+            SetField(typeof(UserData), null, "_userData", null);
+            SetField(GartaLioClient.BusiApi.GetType(), GartaLioClient.BusiApi, "_userAmount", null);
+            SetField(GartaLioClient.BusiApi.GetType(), GartaLioClient.BusiApi, "_isWxBind", false);
+            SetField(GartaLioClient.BusiApi.GetType(), GartaLioClient.BusiApi, "_floatRedPacketRewardConfigs", new List<GARTALIO.Entities.XSRedPacketRewardConfig>());
+            SceneBuilder.Build();
+        }
+
+        private static void SetField(Type type, object target, string name, object value)
+        {
+            type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).SetValue(target, value);
+        }
+
+        protected static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        protected static GameObject Find(string path)
+        {
+            return GameObject.Find(path);
+        }
+
+        protected static string TextOf(string path)
+        {
+            return Find(path).GetComponent<Text>().text;
+        }
+
+        protected static T Scene<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, for at most the given game time.
+        /// </summary>
+        protected bool WaitUntil(Func<bool> condition, float seconds = 10)
+        {
+            for (var time = 0f; time < seconds; time += Player.FrameTime)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Player.Frame();
+            }
+            return condition();
+        }
+
+        public virtual void Dispose()
+        {
+            Console.SetOut(_console);
+            Assert.Empty(Player.Errors);
+        }
+    }
+}
