@@ -311,9 +311,8 @@ namespace Game
             {
                 SoundManager.Get().PlaySfxCamera();
                 _objCameraEffect.gameObject.SetActive(true);
-                // Flash alpha starts at 0 here, so the fade in Update has nothing to reduce unless
-                // it is raised elsewhere.
-                _cameraFlashAlpha = 0.0f;
+                // The flash starts fully visible and Update fades it out.
+                _cameraFlashAlpha = 1.0f;
                 UpdateCameraEffectFlashDisplay();
                 Invoke(nameof(PlayTwinkleEffects), 1.0f);
             }
