@@ -21,7 +21,6 @@ namespace UnityEngine
         public Player()
         {
             Scene.Reset();
-            SynchronizationContext.SetSynchronizationContext(Scene.Context);
         }
 
         /// <summary>
@@ -44,10 +43,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Wakes the scene and runs its first frame.
+        /// Wakes the scene and runs its first frame. From here on, async continuations on this
+        /// thread run in the frame loop, as on Unity's main thread.
         /// </summary>
         public void LoadScene()
         {
+            SynchronizationContext.SetSynchronizationContext(Scene.Context);
             Scene.Loaded = true;
             foreach (var root in Scene.Roots.ToArray())
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using Entities;
 using Example;
 using GARTALIO;
@@ -18,9 +19,16 @@ namespace Jigsaw.Tests
     /// </summary>
     public abstract class GameTest : IDisposable
     {
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
         protected readonly Player Player = new Player();
         protected readonly StringWriter Log = new StringWriter();
         private readonly TextWriter _console = Console.Out;
+
+        static GameTest()
+        {
+            // The game's fixed server URL reaches the stand-in picture server as README says.
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:8098");
+        }
 
         protected GameTest()
         {
@@ -75,9 +83,36 @@ namespace Jigsaw.Tests
             return condition();
         }
 
+        /// <summary>
+        /// Drags and runs frames until no piece is on its way to a slot.
+        /// </summary>
+        protected void Drop(string piece, string target)
+        {
+            Assert.True(Player.Drag(piece, target));
+            Assert.True(WaitUntil(() => Find("MovingLayer").transform.childCount == 0));
+        }
+
+        protected string SlotOf(string piece)
+        {
+            return Find(piece).transform.parent.name;
+        }
+
+        /// <summary>
+        /// Puts the four pieces into their own slots and waits for the Next button.
+        /// </summary>
+        protected void SolveLevel()
+        {
+            for (var i = 0; i < 4; i++)
+            {
+                Drop("Piece" + i, "BigSlot" + i);
+            }
+            Assert.True(WaitUntil(() => Find("BtnGoToLevel") != null));
+        }
+
         public virtual void Dispose()
         {
             Console.SetOut(_console);
+            SynchronizationContext.SetSynchronizationContext(_context);
             Assert.Empty(Player.Errors);
         }
     }
