@@ -448,6 +448,7 @@ namespace Game
             if (data.code == 0)
             {
                 dialogMoneyReward.HideDialog(false);
+                dialogMoneyReceived.ShowDialog(data.reward);
                 
                 Widgets.SoundManager.Get().PlaySfxSpend();
                 

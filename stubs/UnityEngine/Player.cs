@@ -43,12 +43,10 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Wakes the scene and runs its first frame. From here on, async continuations on this
-        /// thread run in the frame loop, as on Unity's main thread.
+        /// Wakes the scene and runs its first frame.
         /// </summary>
         public void LoadScene()
         {
-            SynchronizationContext.SetSynchronizationContext(Scene.Context);
             Scene.Loaded = true;
             foreach (var root in Scene.Roots.ToArray())
             {
@@ -136,7 +134,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Prints each active Text, Button and Image of the scene by path.
+        /// Prints each active Text, Button (with its position) and Image of the scene by path.
         /// </summary>
         public void Show(TextWriter output)
         {
@@ -151,7 +149,7 @@ namespace UnityEngine
                     }
                     else if (component is Button button)
                     {
-                        output.WriteLine(path + " [button" + (button.interactable ? "" : ", disabled") + "]");
+                        output.WriteLine(path + " [button" + (button.interactable ? "" : ", disabled") + "] at " + (Vector2)go.transform.position);
                     }
                     else if (component is Image image)
                     {

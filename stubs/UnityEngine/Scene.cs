@@ -102,10 +102,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// As in Unity, an exception in a script is logged and the frame goes on.
+        /// Runs script code as on Unity's main thread: its async continuations come back to the
+        /// frame loop, and an exception is logged while the frame goes on.
         /// </summary>
         internal static void Guard(Action action)
         {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(Context);
             try
             {
                 action();
@@ -115,6 +118,10 @@ namespace UnityEngine
                 var error = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
                 Errors.Add(error);
                 Console.WriteLine("Exception: " + error);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
 

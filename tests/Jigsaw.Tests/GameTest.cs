@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using Entities;
 using Example;
 using GARTALIO;
@@ -19,7 +18,6 @@ namespace Jigsaw.Tests
     /// </summary>
     public abstract class GameTest : IDisposable
     {
-        private readonly SynchronizationContext _context = SynchronizationContext.Current;
         protected readonly Player Player = new Player();
         protected readonly StringWriter Log = new StringWriter();
         private readonly TextWriter _console = Console.Out;
@@ -112,7 +110,6 @@ namespace Jigsaw.Tests
         public virtual void Dispose()
         {
             Console.SetOut(_console);
-            SynchronizationContext.SetSynchronizationContext(_context);
             Assert.Empty(Player.Errors);
         }
     }

@@ -26,8 +26,7 @@ namespace GARTALIO.Impl.Mock
 
         public void StartLocalPage(string pageName)
         {
-            // The log text names OnGameLoadOver, not StartLocalPage.
-            Debug.Log("GartaLioCoreApiMock.OnGameLoadOver");
+            Debug.Log("GartaLioCoreApiMock.StartLocalPage : " + pageName);
         }
 
         public void OnGameLoadOver()
