@@ -107,6 +107,25 @@ namespace Jigsaw.Tests
             Assert.True(WaitUntil(() => Find("BtnGoToLevel") != null));
         }
 
+        /// <summary>
+        /// The toast showing now, then those waiting.
+        /// </summary>
+        protected static List<string> Toasts()
+        {
+            var manager = Scene<Widgets.ToastManager>();
+            var texts = new List<string>();
+            if (manager != null)
+            {
+                var current = Field<Widgets.Toast>(manager, "_toastCurrent");
+                if (current != null)
+                {
+                    texts.Add(current.Text());
+                }
+                texts.AddRange(Field<List<string>>(manager, "_pendingMessages"));
+            }
+            return texts;
+        }
+
         public virtual void Dispose()
         {
             Console.SetOut(_console);

@@ -69,6 +69,7 @@ namespace Dialogs.Withdraw
 
                 if (i < _configs.Count)
                 {
+                    trChild.gameObject.SetActive(true);
                     CashChild cashChild = trChild.GetComponent<CashChild>();
                     XSWithdrawConfig config = _configs[i];
                     bool configEnabled = true;
