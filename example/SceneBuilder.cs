@@ -71,7 +71,7 @@ namespace Example
             }
 
             Node(canvas, "MoneyReceivedEffectLayer");
-            Node(Node(canvas, "LoadingGameData"), "Spinner").AddComponent<Loading>();
+            Picture(Node(canvas, "LoadingGameData"), "Spinner").gameObject.AddComponent<Loading>();
 
             var dialogs = Node(null, "DialogContainer");
             BuildMessageDialogs(dialogs);
