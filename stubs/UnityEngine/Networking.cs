@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         internal static readonly List<AsyncOperation> Pending = new List<AsyncOperation>();
 
-        public bool isDone { get; private set; }
-
         public event Action<AsyncOperation> completed;
 
         internal virtual bool Ready => true;
@@ -33,7 +31,6 @@ namespace UnityEngine
                 {
                     Pending.Remove(operation);
                     operation.Finish();
-                    operation.isDone = true;
                     operation.completed?.Invoke(operation);
                 }
             }
@@ -59,7 +56,6 @@ namespace UnityEngine.Networking
         public string url;
         public DownloadHandler downloadHandler;
         public Result result { get; internal set; }
-        public long responseCode { get; internal set; }
         public string error { get; internal set; }
 
         public static UnityWebRequest Get(string uri)
@@ -101,7 +97,6 @@ namespace UnityEngine.Networking
                 _request.error = _task.Exception?.GetBaseException().Message ?? "Request timed out";
                 return;
             }
-            _request.responseCode = _task.Result.status;
             _request.downloadHandler.data = _task.Result.data;
             if (_task.Result.status >= 400)
             {

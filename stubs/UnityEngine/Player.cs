@@ -56,7 +56,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// While a web request is in flight a frame lasts at least its time in real time too.
+        /// While a web request is in flight, a frame waits up to its own length in real time for it.
         /// </summary>
         public void Frame(float deltaTime = FrameTime)
         {
