@@ -24,11 +24,12 @@ namespace UnityEngine
             var map = new Dictionary<object, object>();
             var clone = GameObject.CloneTree(source, map);
             clone.name = source.name + "(Clone)";
+            Func<object, object> copyOf = value => value != null && map.TryGetValue(value, out var copy) ? copy : value;
             foreach (var pair in map)
             {
                 if (pair.Key is Component component)
                 {
-                    ((Component)pair.Value).Relink(component, value => value != null && map.TryGetValue(value, out var copy) ? copy : value);
+                    ((Component)pair.Value).Relink(component, copyOf);
                 }
             }
             clone.transform.SetParent(parent, false);
