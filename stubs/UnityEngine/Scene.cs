@@ -27,7 +27,7 @@ namespace UnityEngine
             Errors.Clear();
             Resources.Assets.Clear();
             AsyncOperation.Pending.Clear();
-            Context.Drain();
+            Context.Clear();
             Loaded = false;
             Time.time = 0;
         }
@@ -185,6 +185,11 @@ namespace UnityEngine
         public override void Post(SendOrPostCallback d, object state)
         {
             _queue.Enqueue((d, state));
+        }
+
+        internal void Clear()
+        {
+            _queue.Clear();
         }
 
         internal void Drain()
