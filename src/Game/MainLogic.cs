@@ -369,12 +369,11 @@ namespace Game
                 }
                 catch (Exception e)
                 {
-                    _apiCalling = false;
-                    
                     // The error dialog interrupts the player only when they are blocked. Otherwise
-                    // the failure is ignored and the texture step still runs.
+                    // the failure is ignored and the texture step still runs under the guard.
                     if (_waitingForNextLevel)
                     {
+                        _apiCalling = false;
                         dialogGameDataNetworkError.ShowDialog(e.Message, "重试");
                         return;
                     }

@@ -75,6 +75,16 @@ namespace Jigsaw.Tests
         }
 
         [Fact]
+        public void AFailedPageFetchKeepsTheGuardWhileThePictureStepRunsSoNoSecondChainStarts()
+        {
+            // Level 1 without the server: the player is not blocked, so each failed page fetch is
+            // followed by a picture download, during which a level check must not start another.
+            SaveLevel(1, new List<PictureInfo> { Picture("blank-800x600.png") });
+            Player.LoadScene();
+            Assert.False(WaitUntil(() => !Field<bool>(Scene<MainLogic>(), "_apiCalling"), 1));
+        }
+
+        [Fact]
         public void ApiClientThrowsMinusOneWithoutServerAndMinusThreeForAnErrorStatus()
         {
             Player.LoadScene();
