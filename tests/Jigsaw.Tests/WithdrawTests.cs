@@ -76,6 +76,7 @@ namespace Jigsaw.Tests
             Assert.True(Player.Click("BtnCash"));
             Assert.Equal("提现成功", Toasts().Last());
             Assert.Equal(residue - 1, info.withdrawConfigs.Single(c => c.id == 11).residue);
+            Assert.Empty(XSWithdrawInfo.FromJson("{\"withdrawConfigs\":null}").newUserWithdrawConfigs);
 
             Assert.True(Player.Click("BtnRecords"));
             var rows = Find("DialogWithdrawRecords/List/Viewport/Content").transform;

@@ -36,10 +36,9 @@ namespace GARTALIO.Entities
                 return Empty;
             }
             List<XSWithdrawConfig> withdrawConfigs;
-            // A missing key gives an empty list, while a key present with the value null may make
-            // ToObject return null.
+            // A missing key, or one present with the value null, gives an empty list.
             var o = jo.GetValue("withdrawConfigs");
-            if (o != null)
+            if (o != null && o.Type != JTokenType.Null)
             {
                 withdrawConfigs = o.ToObject<List<XSWithdrawConfig>>();
             }
