@@ -35,7 +35,7 @@ namespace Dialogs.MoneyReward
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (_dialogShowing && Input.GetKeyDown(KeyCode.Escape))
             {
                 OnBtnCloseClick();
             }
