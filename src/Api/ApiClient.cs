@@ -48,7 +48,10 @@ namespace Api
         public static async Task<List<PictureInfo>> GetPictureInfos(int pageNum)
         {
             // The page number is appended to the query as is.
-            return await ExecuteApiRequest<List<PictureInfo>>(UnityWebRequest.Get(ApiDefine.BaseUrl + "list?page_num=" + pageNum));
+            using (var request = UnityWebRequest.Get(ApiDefine.BaseUrl + "list?page_num=" + pageNum))
+            {
+                return await ExecuteApiRequest<List<PictureInfo>>(request);
+            }
         }
     }
 }

@@ -12,9 +12,11 @@ namespace Utils
         /// </summary>
         public static async Task<Texture2D> Download(string url)
         {
-            var request = UnityWebRequestTexture.GetTexture(url);
-            await request.SendWebRequest();
-            return DownloadHandlerTexture.GetContent(request);
+            using (var request = UnityWebRequestTexture.GetTexture(url))
+            {
+                await request.SendWebRequest();
+                return DownloadHandlerTexture.GetContent(request);
+            }
         }    
     }
 }

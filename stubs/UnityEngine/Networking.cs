@@ -40,7 +40,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result
         {
@@ -73,6 +73,17 @@ namespace UnityEngine.Networking
             }));
             AsyncOperation.Pending.Add(operation);
             return operation;
+        }
+
+        /// <summary>
+        /// Releases the downloaded data.
+        /// </summary>
+        public void Dispose()
+        {
+            if (downloadHandler != null)
+            {
+                downloadHandler.data = null;
+            }
         }
     }
 
