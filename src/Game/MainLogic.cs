@@ -46,7 +46,7 @@ namespace Game
         private Transform _objAmountMoneyIcon;
         private Transform _objWithdrawDot;
         
-        private Text _textCdRewradCounter;
+        private Text _textCdRewardCounter;
         
         private Transform _objBtnDailyDividend;
         private Text _textDailyDividendAmount;
@@ -93,7 +93,7 @@ namespace Game
             _objAmountMoneyIcon = objGameCanvas.Find("WithdrawBar/MoneyIcon");
             _objWithdrawDot = objGameCanvas.Find("WithdrawBar/Btn/Dot");
             
-            _textCdRewradCounter = objGameCanvas.Find("BtnCdReward/Btn/Counter").GetComponent<Text>();
+            _textCdRewardCounter = objGameCanvas.Find("BtnCdReward/Btn/Counter").GetComponent<Text>();
             
             _objBtnDailyDividend = objGameCanvas.Find("BtnDailyDividend");
             _textDailyDividendAmount = _objBtnDailyDividend.Find("Btn/Amount").GetComponent<Text>();
@@ -238,11 +238,11 @@ namespace Game
         {
             if (_cdRewardCounter <= TimeSpan.Zero)
             {
-                _textCdRewradCounter.text = "可领取";
+                _textCdRewardCounter.text = "可领取";
             }
             else
             {
-                _textCdRewradCounter.text = _cdRewardCounter.ToString("mm\\:ss");
+                _textCdRewardCounter.text = _cdRewardCounter.ToString("mm\\:ss");
             }
         }
         

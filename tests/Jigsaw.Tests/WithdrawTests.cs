@@ -98,23 +98,23 @@ namespace Jigsaw.Tests
             var dialog = Scene<DialogWithdraw>();
             var content = Find(Content0).GetComponent<CashContent>();
 
-            content.SetupDate(dialog, false, 1, new List<XSWithdrawConfig> { Tier(1, 0), Tier(2, 0), Tier(3, 3) });
+            content.SetupData(dialog, false, 1, new List<XSWithdrawConfig> { Tier(1, 0), Tier(2, 0), Tier(3, 3) });
             Assert.Equal("cashActivated", SpriteOf(Content0 + "/CashChild(Clone)[2]/Background"));
             Assert.False(Find(Content0 + "/CashChild(Clone)[0]/Background").GetComponent<Button>().interactable);
             Assert.Equal("明日再来", TextOf(Content0 + "/CashChild(Clone)[0]/Background/TextCount"));
 
             // None with residue: nothing is selected and the cash button is disabled.
-            content.SetupDate(dialog, false, 1, new List<XSWithdrawConfig> { Tier(1, 0), Tier(2, 0), Tier(3, 0) });
+            content.SetupData(dialog, false, 1, new List<XSWithdrawConfig> { Tier(1, 0), Tier(2, 0), Tier(3, 0) });
             content.NotifyDialogWithdrawConfigChanged();
             Assert.All(Enumerable.Range(0, 3), i => Assert.Equal("cashNormal", SpriteOf(Content0 + "/CashChild(Clone)[" + i + "]/Background")));
             Assert.False(Find("Background/BtnCash").GetComponent<Button>().interactable);
 
-            content.SetupDate(dialog, false, 1, new List<XSWithdrawConfig> { Tier(1, 2), Tier(2, 2), Tier(3, 2) });
+            content.SetupData(dialog, false, 1, new List<XSWithdrawConfig> { Tier(1, 2), Tier(2, 2), Tier(3, 2) });
             Assert.True(Player.Click(Content0 + "/CashChild(Clone)[1]/Background"));
-            content.SetupDate(dialog, true, 1, new List<XSWithdrawConfig> { Tier(1, 2) });
+            content.SetupData(dialog, true, 1, new List<XSWithdrawConfig> { Tier(1, 2) });
             Assert.Null(Find(Content0 + "/CashChild(Clone)[1]"));
             // Rows hidden by a shorter list come back with a longer one, and the position stays.
-            content.SetupDate(dialog, true, 1, new List<XSWithdrawConfig> { Tier(1, 2), Tier(2, 2), Tier(3, 2) });
+            content.SetupData(dialog, true, 1, new List<XSWithdrawConfig> { Tier(1, 2), Tier(2, 2), Tier(3, 2) });
             Assert.Equal("cashActivated", SpriteOf(Content0 + "/CashChild(Clone)[1]/Background"));
             Assert.NotNull(Find(Content0 + "/CashChild(Clone)[2]"));
         }

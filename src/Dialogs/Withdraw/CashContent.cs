@@ -18,7 +18,7 @@ namespace Dialogs.Withdraw
         private int _currentSelectedChildPosition = -1;
         private bool _tabSelected;
 
-        public void SetupDate(DialogWithdraw dialog, bool refresh, int mode, List<XSWithdrawConfig> configs)
+        public void SetupData(DialogWithdraw dialog, bool refresh, int mode, List<XSWithdrawConfig> configs)
         {
             _dialog = dialog;
             _mode = mode;

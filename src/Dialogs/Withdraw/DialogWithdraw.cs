@@ -75,8 +75,8 @@ namespace Dialogs.Withdraw
 
             // Content child 0 is mode 1 with new-user tiers, and child 1 is mode 2 with unlimited
             // tiers. Their order must match the tab bar and arrow bar.
-            _objCashContentBar.GetChild(0).GetComponent<CashContent>().SetupDate(this, refresh, 1, _withdrawInfo.newUserWithdrawConfigs);
-            _objCashContentBar.GetChild(1).GetComponent<CashContent>().SetupDate(this, refresh, 2, _withdrawInfo.noLimitWithdrawConfigs);
+            _objCashContentBar.GetChild(0).GetComponent<CashContent>().SetupData(this, refresh, 1, _withdrawInfo.newUserWithdrawConfigs);
+            _objCashContentBar.GetChild(1).GetComponent<CashContent>().SetupData(this, refresh, 2, _withdrawInfo.noLimitWithdrawConfigs);
         }
 
         private void UpdateStep()
