@@ -91,12 +91,12 @@ namespace GARTALIO
             var callback = FindObjectOfType<GartaLioCallback>();
             if (callback != null)
             {
-                var data2 = new Dictionary<string, object>
+                var result = new Dictionary<string, object>
                 {
                     [ResultKeyAction] = action,
                     [ResultKeyData] = data
                 };
-                var resultJson = JsonConvert.SerializeObject(data2);
+                var resultJson = JsonConvert.SerializeObject(result);
                 callback.callback(resultJson);
             }
         }

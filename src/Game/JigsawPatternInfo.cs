@@ -15,17 +15,17 @@ namespace Game
         public static JigsawPatternInfo Create(Texture2D texture)
         {
             // 1. Clip 
-            var s1 = texture.width;
-            var s2 = texture.height;
-            var s = Mathf.Min(s1, s2);
-            // Center square crop; for 800x600, s is 600 and the rect starts at x 100, y 0.
-            var clipRect = new Rect((s1 - s) * 0.5f, (s2 - s) * 0.5f, s, s);
+            var width = texture.width;
+            var height = texture.height;
+            var size = Mathf.Min(width, height);
+            // Center square crop; for 800x600, size is 600 and the rect starts at x 100, y 0.
+            var clipRect = new Rect((width - size) * 0.5f, (height - size) * 0.5f, size, size);
             var spritePicture = Sprite.Create(texture, clipRect, Vector2.zero);
 
             // 2. piece info dict
-            var l1 = s * 0.5f;
-            // Border strip depth is 28% of a piece edge; for s 600, pieces are 300 and strips 84.
-            var l2 = l1 * 0.28f;
+            var pieceSize = size * 0.5f;
+            // Border strip depth is 28% of a piece edge; for size 600, pieces are 300 and strips 84.
+            var borderSize = pieceSize * 0.28f;
             var pieceInfoList = new List<JigsawPieceInfo>();
             // i is the row counted from the bottom (texture origin) and j the column; pieces are
             // added row-major, so index i*2+j matches the slot numbering.
@@ -33,31 +33,31 @@ namespace Game
             {
                 for (var j = 0; j < 2; ++j)
                 {
-                    var pieceFrame = new Rect(clipRect.x + j * l1, clipRect.y + i * l1, l1, l1);
+                    var pieceFrame = new Rect(clipRect.x + j * pieceSize, clipRect.y + i * pieceSize, pieceSize, pieceSize);
                     var spriteCenter = Sprite.Create(texture, pieceFrame, Vector2.zero);
                     Sprite spriteBorderLeft = null;
                     // Borders are cut only toward an inner neighbor; outer edges get null sprites.
                     if (j > 0)
                     {
-                        var borderFrame = new Rect(pieceFrame.x - l2, pieceFrame.y, l2, pieceFrame.height);
+                        var borderFrame = new Rect(pieceFrame.x - borderSize, pieceFrame.y, borderSize, pieceFrame.height);
                         spriteBorderLeft = Sprite.Create(texture, borderFrame, Vector2.zero);
                     }
                     Sprite spriteBorderBottom = null;
                     if (i > 0)
                     {
-                        var borderFrame = new Rect(pieceFrame.x, pieceFrame.y - l2, pieceFrame.width, l2);
+                        var borderFrame = new Rect(pieceFrame.x, pieceFrame.y - borderSize, pieceFrame.width, borderSize);
                         spriteBorderBottom = Sprite.Create(texture, borderFrame, Vector2.zero);
                     }
                     Sprite spriteBorderRight = null;
                     if (j < 1)
                     {
-                        var borderFrame = new Rect(pieceFrame.x + pieceFrame.width, pieceFrame.y, l2, pieceFrame.height);
+                        var borderFrame = new Rect(pieceFrame.x + pieceFrame.width, pieceFrame.y, borderSize, pieceFrame.height);
                         spriteBorderRight = Sprite.Create(texture, borderFrame, Vector2.zero);
                     }
                     Sprite spriteBorderTop = null;
                     if (i < 1)
                     {
-                        var borderFrame = new Rect(pieceFrame.x, pieceFrame.y + pieceFrame.height, pieceFrame.width, l2);
+                        var borderFrame = new Rect(pieceFrame.x, pieceFrame.y + pieceFrame.height, pieceFrame.width, borderSize);
                         spriteBorderTop = Sprite.Create(texture, borderFrame, Vector2.zero);
                     }
                     var pieceInfo = new JigsawPieceInfo

@@ -31,11 +31,11 @@ namespace Widgets
         /// </summary>
         public static Toast Create(GameObject prefabToast, ToastManager toastManager)
         {
-            var toast = Instantiate(prefabToast, toastManager.transform).transform;
-            toast.name = "Toast";
-            var toastObject = toast.GetComponent<Toast>();
-            toastObject._toastManager = toastManager;
-            return toastObject;
+            var trToast = Instantiate(prefabToast, toastManager.transform).transform;
+            trToast.name = "Toast";
+            var toast = trToast.GetComponent<Toast>();
+            toast._toastManager = toastManager;
+            return toast;
         }
 
         private void Awake()
