@@ -25,13 +25,13 @@ namespace Game
             // 2. piece info dict
             var pieceSize = size * 0.5f;
             // Border strip depth is 28% of a piece edge; for size 600, pieces are 300 and strips 84.
-            var borderSize = pieceSize * 0.28f;
+            var borderSize = pieceSize * JigsawDefine.PieceBorderRatio;
             var pieceInfoList = new List<JigsawPieceInfo>();
             // i is the row counted from the bottom (texture origin) and j the column; pieces are
             // added row-major, so index i*2+j matches the slot numbering.
-            for (var i = 0; i < 2; ++i)
+            for (var i = 0; i < JigsawDefine.SourceRow; ++i)
             {
-                for (var j = 0; j < 2; ++j)
+                for (var j = 0; j < JigsawDefine.SourceColumn; ++j)
                 {
                     var pieceFrame = new Rect(clipRect.x + j * pieceSize, clipRect.y + i * pieceSize, pieceSize, pieceSize);
                     var spriteCenter = Sprite.Create(texture, pieceFrame, Vector2.zero);

@@ -177,9 +177,8 @@ namespace Game
                 {
                     _floatRewardCounter = GartaLioClient.BusiApi.GetAirFloatRewardCd();
 
-                    // Source 1 is the floating reward. A null config uses up this interval without
-                    // adding anything.
-                    var redPacketRewardConfig = GartaLioClient.BusiApi.GetRedPacketRewardConfig(1);
+                    // A null config uses up this interval without adding anything.
+                    var redPacketRewardConfig = GartaLioClient.BusiApi.GetRedPacketRewardConfig(XSRedPacketSourceIds.Float);
                     if (redPacketRewardConfig != null)
                     {
                         _floatRewardConfigs.Add(redPacketRewardConfig);
@@ -256,7 +255,7 @@ namespace Game
             // placed.
             if (correctPieceCount == 3)
             {
-                CheckAndShowMoneyRewardDialog(3);
+                CheckAndShowMoneyRewardDialog(XSRedPacketSourceIds.Pintu);
             }
         }
         
@@ -299,7 +298,7 @@ namespace Game
             // switches if the waiting flag was set.
             CheckAndGoNextLevel();
             
-            CheckAndShowMoneyRewardDialog(2);
+            CheckAndShowMoneyRewardDialog(XSRedPacketSourceIds.Level);
         }
         
         /// <summary>
@@ -428,13 +427,13 @@ namespace Game
             var config = GartaLioClient.BusiApi.GetRedPacketRewardConfig(sourceId);
             if (config != null)
             {
-                // The config is remembered for the countdown (5) and treasure box (4) sources, so
-                // a successful claim can reset the matching display.
-                if (sourceId == 5)
+                // The config is remembered for the countdown and treasure box sources, so a
+                // successful claim can reset the matching display.
+                if (sourceId == XSRedPacketSourceIds.Cd)
                 {
                     _cdRewardConfig = config;
                 }
-                else if (sourceId == 4)
+                else if (sourceId == XSRedPacketSourceIds.Airdrop)
                 {
                     _airdropRewardConfig = config;
                 }
@@ -519,7 +518,7 @@ namespace Game
             
             if (_cdRewardCounter <= TimeSpan.Zero)
             {
-                CheckAndShowMoneyRewardDialog(5);
+                CheckAndShowMoneyRewardDialog(XSRedPacketSourceIds.Cd);
             }
             else
             {
@@ -548,12 +547,12 @@ namespace Game
         {
             Widgets.SoundManager.Get().PlaySfxButton();
 
-            CheckAndShowMoneyRewardDialog(4);
+            CheckAndShowMoneyRewardDialog(XSRedPacketSourceIds.Airdrop);
         }
 
         public void OnBtnLuckyRewardClick()
         {
-            CheckAndShowMoneyRewardDialog(6);
+            CheckAndShowMoneyRewardDialog(XSRedPacketSourceIds.Lucky);
         }
     }
 }

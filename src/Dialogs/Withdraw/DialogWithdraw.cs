@@ -208,7 +208,7 @@ namespace Dialogs.Withdraw
         {
             SoundManager.Get().PlaySfxButton();
             HideDialog();
-            GartaLioClient.AdApi.OnGameWindowClose(1101);
+            GartaLioClient.AdApi.OnGameWindowClose(XSSource.CloseDialogWithdraw);
         }
 
         public void OnBtnRecordsClick()

@@ -76,7 +76,7 @@ namespace Dialogs.Withdraw
         {
             HideDialog();
             SoundManager.Get().PlaySfxButton();
-            GartaLioClient.AdApi.OnGameWindowClose(1102);
+            GartaLioClient.AdApi.OnGameWindowClose(XSSource.CloseDialogWithdrawRecords);
         }
     }
 }

@@ -68,9 +68,9 @@ namespace GARTALIO.Impl.Mock
         /// </summary>
         public XSRedPacketRewardConfig GetRedPacketRewardConfig(int sourceId)
         {
-            // Source 1 is capped at three outstanding floating red packets. A fourth request
-            // returns null until one is claimed through GetRedPacketReward.
-            if (sourceId == 1)
+            // The float source is capped at three outstanding floating red packets. A fourth
+            // request returns null until one is claimed through GetRedPacketReward.
+            if (sourceId == XSRedPacketSourceIds.Float)
             {
                 if (_floatRedPacketRewardConfigs.Count < 3)
                 {
@@ -79,30 +79,30 @@ namespace GARTALIO.Impl.Mock
                     return redPacketRewardConfig;
                 }
             }
-            else if (sourceId == 2)
+            else if (sourceId == XSRedPacketSourceIds.Level)
             {
                 // The numbers are the chance of getting a packet: 0.5 gives one about half the
                 // time, 0.1 about one in ten.
                 return XSRedPacketRewardConfig.MockRandom(sourceId, 0.5f);
             }
-            else if (sourceId == 3)
+            else if (sourceId == XSRedPacketSourceIds.Pintu)
             {
                 return XSRedPacketRewardConfig.MockRandom(sourceId, 0.1f);
             }
-            else if (sourceId == 4)
+            else if (sourceId == XSRedPacketSourceIds.Airdrop)
             {
                 return XSRedPacketRewardConfig.MockRandom(sourceId, 1f);
             }
-            else if (sourceId == 5)
+            else if (sourceId == XSRedPacketSourceIds.Cd)
             {
                 return XSRedPacketRewardConfig.MockRandom(sourceId);
             }
-            else if (sourceId == 6)
+            else if (sourceId == XSRedPacketSourceIds.Lucky)
             {
                 return XSRedPacketRewardConfig.MockRandom(sourceId);
             }
-            // Unknown source ids, and source 1 at its cap, give null; callers must treat null as
-            // "no red packet".
+            // Unknown source ids, and the float source at its cap, give null; callers must treat
+            // null as "no red packet".
             return null;
         }
 
