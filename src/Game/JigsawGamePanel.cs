@@ -189,13 +189,12 @@ namespace Game
                 var slotObj = _objSmallPieceSlots[i];
                 if (slotObj.childCount <= 0)
                 {
-                    var slotInfo = new JigsawPiece.SlotInfo
+                    return new JigsawPiece.SlotInfo
                     {
                         slot = slotObj,
                         no = i,
                         type = JigsawPiece.SlotType.Small
                     };
-                    return slotInfo;
                 }
             }
             // Returns null when every small slot is filled.

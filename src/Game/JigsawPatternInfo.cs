@@ -72,12 +72,11 @@ namespace Game
                 }
             }
 
-            var patternInfo = new JigsawPatternInfo
-                              {
-                                  sourceSprite = spritePicture,
-                                  pieceInfos = pieceInfoList
-                              };
-            return patternInfo;
+            return new JigsawPatternInfo
+                   {
+                       sourceSprite = spritePicture,
+                       pieceInfos = pieceInfoList
+                   };
         }
     }
 

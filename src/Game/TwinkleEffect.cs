@@ -47,8 +47,7 @@ namespace Game
             if (value < 0) value = 0;
             
             // 缩放大小
-            var sv = Vector3.one * value;
-            transform.localScale = sv;
+            transform.localScale = Vector3.one * value;
             
             // 透明度
             var color = _image.color;

@@ -246,7 +246,7 @@ namespace Dialogs.Withdraw
                     i == _currentSelectedTab ? colorCashTabTextActivated : colorCashTabTextNormal;
                 _objCashArrowBar.GetChild(i).gameObject.SetActive(i == _currentSelectedTab);
 
-                Component trContentChild = _objCashContentBar.GetChild(i);
+                Transform trContentChild = _objCashContentBar.GetChild(i);
                 trContentChild.gameObject.SetActive(i == _currentSelectedTab);
 
                 // Both contents are told, so the deselected one stops reporting and the selected
