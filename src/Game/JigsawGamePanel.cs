@@ -121,8 +121,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Pieces are taken in random order, then piece ii gets image ii and is placed in small
-        /// slot i, so the box layout is shuffled.
+        /// Pieces are taken in random order, then the piece at orders[i] gets its own image and is
+        /// placed in small slot i, so the box layout is shuffled.
         /// </summary>
         public void StartNewLevel(int level, Texture2D texture)
         {
@@ -141,9 +141,9 @@ namespace Game
             var orders = GenRandomOrders(_pieces.Count);
             for (var i = 0; i < _pieces.Count; ++i)
             {
-                var ii = orders[i];
-                var piece = _pieces[ii];
-                piece.SetupPieceImages(_patternInfo.pieceInfos[ii]);
+                var pieceIndex = orders[i];
+                var piece = _pieces[pieceIndex];
+                piece.SetupPieceImages(_patternInfo.pieceInfos[pieceIndex]);
                 piece.transform.SetParent(_objSmallPieceSlots[i]);
                 piece.transform.localPosition = Vector3.zero;
                 piece.transform.localScale = JigsawPiece.SmallModeScale;
@@ -167,19 +167,19 @@ namespace Game
         /// </summary>
         private static List<int> GenRandomOrders(int length)
         {
-            var queue1 = new List<int>();
+            var remaining = new List<int>();
             for (var i = 0; i < length; ++i)
             {
-                queue1.Add(i);
+                remaining.Add(i);
             }
-            var queue2 = new List<int>();
-            while (queue1.Count > 0)
+            var orders = new List<int>();
+            while (remaining.Count > 0)
             {
-                var i = Random.Range(0, queue1.Count);
-                queue2.Add(queue1[i]);
-                queue1.RemoveAt(i);
+                var i = Random.Range(0, remaining.Count);
+                orders.Add(remaining[i]);
+                remaining.RemoveAt(i);
             }
-            return queue2;
+            return orders;
         }
 
         private JigsawPiece.SlotInfo GetFirstIdleSmallPieceSlot()
